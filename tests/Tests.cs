@@ -70,6 +70,9 @@ public class ViewUsersTests(Site site)
         Shows(last);
         browser.Click("lnkFirst");
         Shows(0);
+        browser.Click("lnkLast");
+        browser.Click(browser.Target("K"));
+        Assert.Equal(["kate", "ken", "kim", "kurt"], browser.Names);
     }
 
     [Fact]

@@ -90,8 +90,8 @@ public partial class Users_ViewUsers : System.Web.UI.Page
             UsernameToMatch = string.Empty;
         else
             UsernameToMatch = e.CommandName;
-        // PageIndex is left unchanged, so a new letter keeps the current page and can land past
-        // its last page.
+        // A new letter starts on its first page.
+        PageIndex = 0;
         BindUserAccounts();
     }
     #endregion
