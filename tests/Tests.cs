@@ -21,7 +21,9 @@ public class AddNewUserTests(Site site)
     [Fact]
     public void AnAddedAccountSignsIn()
     {
-        Assert.Contains("The user account was successfully created!", new Browser(site).AddUser("gus", "secret1", "gus@example.org").Html);
+        var html = new Browser(site).AddUser("gus", "secret1", "gus@example.org").Html;
+        Assert.Contains("The user account was successfully created!", html);
+        Assert.DoesNotContain("Please enter a different", html);
         Assert.Equal("/Users/ViewUsers.aspx", new Browser(site).SignIn("gus", "secret1").Path);
     }
 
@@ -96,12 +98,16 @@ public class ViewUsersTests(Site site)
     [Fact]
     public void DeletesAnotherAccountButNotYourOwn()
     {
-        new Browser(site).AddUser("victor", "secret1", "victor@example.org");
+        var names = new[] { "val", "vera", "vic", "vida", "vince", "viola", "vito", "vlad", "vova", "vron" };
+        foreach (var name in names.Append("vyx"))
+            new Browser(site).AddUser(name, "secret1", name + "@example.org");
         var browser = new Browser(site).SignIn("admin", "secret1");
         browser.Click(browser.Target("V"));
-        browser.Click(browser.DeleteTarget("victor"));
+        browser.Click("lnkLast");
+        browser.Click(browser.DeleteTarget("vyx"));
         Assert.Contains("The user was successfully deleted!", browser.Html);
-        Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM Users WHERE Username = @p0", "victor"));
+        Assert.Equal(0L, site.Sql("SELECT COUNT(*) FROM Users WHERE Username = @p0", "vyx"));
+        Assert.Equal(names, browser.Names);
         browser.Click(browser.Target("A"));
         browser.Click(browser.DeleteTarget("admin"));
         Assert.Contains("You cannot delete yourself.", browser.Html);
@@ -122,6 +128,8 @@ public class UserInformationTests(Site site)
         Assert.NotEmpty(browser.Text("AccountCreated"));
         Assert.NotEmpty(browser.Text("LastPasswordChangedDate"));
         Assert.Empty(browser.Text("LastLockedOutDateLabel"));
+        Assert.Contains("The password was not updated.", browser.Submit(("NewPassword", "abc"), ("UpdateUser", "Update")).Html);
+        Assert.Equal("/Users/ViewUsers.aspx", new Browser(site).SignIn("bert", "secret1").Path);
         browser.Submit(("NewPassword", "newpass1"), ("UpdateUser", "Update"));
         Assert.Contains("The password has been updated...", browser.Html);
         Assert.Equal("/Login.aspx", new Browser(site).SignIn("bert", "secret1").Path);
@@ -136,6 +144,7 @@ public class UserInformationTests(Site site)
         browser.Submit(("IsApproved", null), ("__EVENTTARGET", "IsApproved"));
         Assert.Contains("The user's approved status has been updated.", browser.Html);
         Assert.Equal("/Login.aspx", new Browser(site).SignIn("ruth", "secret1").Path);
+        Assert.Contains("The password was not updated.", browser.Submit(("NewPassword", "newpass1"), ("UpdateUser", "Update")).Html);
         browser.Submit(("IsApproved", "on"), ("__EVENTTARGET", "IsApproved"));
         Assert.Equal("/Users/ViewUsers.aspx", new Browser(site).SignIn("ruth", "secret1").Path);
         Assert.Contains("disabled", browser.Get("Users/UserInformation.aspx?user=admin").Input("IsApproved"));
@@ -149,6 +158,7 @@ public class UserInformationTests(Site site)
         Assert.Equal("/Login.aspx", new Browser(site).SignIn("luke", "secret1").Path);
         var browser = new Browser(site).SignIn("admin", "secret1").Get("Users/UserInformation.aspx?user=luke");
         Assert.Contains("id=\"LockedOutLabel\"", browser.Html);
+        Assert.Contains("The password was not updated.", browser.Submit(("NewPassword", "newpass1"), ("UpdateUser", "Update")).Html);
         browser.Submit(("UnlockUserButton", "Unlock"));
         Assert.Contains("The user account has been unlocked.", browser.Html);
         Assert.Equal("/Users/ViewUsers.aspx", new Browser(site).SignIn("luke", "secret1").Path);

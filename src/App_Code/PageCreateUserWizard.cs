@@ -1,19 +1,27 @@
 // Works around Mono's CreateUserWizard, which calls the membership provider after CreatingUser
-// whatever the handler put in e.Cancel. The pages create the account themselves in CreatingUser,
-// so this wizard stops there. Web.config maps <asp:CreateUserWizard> to it.
+// whatever the handler put in e.Cancel. This wizard stops there when the handler cancels, as
+// ASP.NET does. Web.config maps <asp:CreateUserWizard> to it.
+using System;
 using System.Web.UI.WebControls;
 
 public class PageCreateUserWizard : CreateUserWizard
 {
+    protected override void OnCreatingUser(LoginCancelEventArgs e)
+    {
+        base.OnCreatingUser(e);
+        if (e.Cancel)
+            throw new OperationCanceledException();
+    }
+
     protected override void OnNextButtonClick(WizardNavigationEventArgs e)
     {
-        if (ActiveStep != CreateUserStep)
+        try
         {
             base.OnNextButtonClick(e);
-            return;
         }
-        if (Page.IsValid)
-            OnCreatingUser(new LoginCancelEventArgs());
-        e.Cancel = true;
+        catch (OperationCanceledException)
+        {
+            e.Cancel = true;
+        }
     }
 }

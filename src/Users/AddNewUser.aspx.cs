@@ -13,7 +13,7 @@ public partial class Users_AddNewUser : System.Web.UI.Page
         
     }
     /// <summary>
-    /// Checks run in a fixed order and stop at the first failure. Each failure sets e.Cancel so the
+    /// Checks run in a fixed order and stop at the first failure. Each outcome sets e.Cancel so the
     /// wizard does not create the account itself.
     /// </summary>
     protected void CreateUserWizard1_CreatingUser(object sender, LoginCancelEventArgs e)
@@ -55,6 +55,7 @@ public partial class Users_AddNewUser : System.Web.UI.Page
                 ErrorMessage.Visible = true;
                 //cleaning
                 CreateUserWizard1.UserName = "";              
+                e.Cancel = true;
                 break;
             case MembershipCreateStatus.DuplicateUserName:
                 ErrorMessage.Text = "<div class='response-msg error ui-corner-all'><span>Error message</span>There already exists a user with this username.</div>";
@@ -86,10 +87,10 @@ public partial class Users_AddNewUser : System.Web.UI.Page
                 ErrorMessage.Visible = true;
                 e.Cancel = true;
                 break;
-            // Other statuses show an error without setting e.Cancel.
             default:
                 ErrorMessage.Text = "<div class='response-msg error ui-corner-all'><span>Error message</span>There was an unknown error; the user account was NOT created.</div>";
                 ErrorMessage.Visible = true;
+                e.Cancel = true;
                 break;
         }
     }

@@ -71,6 +71,14 @@ public partial class Users_UserInformation : System.Web.UI.Page
     {
         string username = Request.QueryString["user"];
         MembershipUser user = Membership.GetUser(username);
+        // ResetPassword refuses a locked-out account, and ChangePassword a short password and, on this
+        // provider, an account that is not approved; the reset can't be undone, so all are refused here.
+        if (NewPassword.Text.Length < Membership.MinRequiredPasswordLength || !user.IsApproved || user.IsLockedOut)
+        {
+            ErrorMessage.Text = "<div class='response-msg error ui-corner-all'><span>Error message</span>The password was not updated. It must be six characters long, and the account approved and unlocked.</div>";
+            ErrorMessage.Visible = true;
+            return;
+        }
         // ResetPassword returns the generated password, and ChangePassword needs the current
         // password. This step lets the admin set a new one without knowing the old password.
         string randomPassword = user.ResetPassword();

@@ -37,7 +37,7 @@ public partial class Users_ViewUsers : System.Web.UI.Page
         // Worked example: 25 matches with 10 per page gives (25-1)/10 = 2, so indexes 0 to 2. With
         // 0 matches the result is 0 (integer division of -1 truncates to 0).
         int lastPageIndex = (pageRecords - 1) / PageSize;
-        // Uses >= so an index past the end, which can follow a delete, still hides Next and Last.
+        // Uses >= so an index past the end still hides Next and Last.
         bool IsLastPage = PageIndex >= lastPageIndex;
         lnkNext.Visible = !IsLastPage;
         lnkLast.Visible = !IsLastPage;
@@ -163,6 +163,9 @@ public partial class Users_ViewUsers : System.Web.UI.Page
         {
             // The second argument also deletes the user's related data.
             Membership.DeleteUser(UserLabel.Text, true);
+            // The last row of a later page takes the list back a page.
+            if (UserAccounts.Rows.Count == 1 && PageIndex > 0)
+                PageIndex--;
             ErrorMessage.Text = "<div class='response-msg success ui-corner-all'><span>Sucess message</span>The user was successfully deleted!</div>";
             ErrorMessage.Visible = true;
         }
